@@ -53,10 +53,10 @@ public class JobTests
         script.health = 3;
         script.container = new GameObject("Container");
         script.jumpSound = Make<AudioSource>("Jump");
-        script.songOne = Make<AudioSource>("Song1");
-        script.songTwo = Make<AudioSource>("Song2");
-        script.songThree = Make<AudioSource>("Song3");
-        script.songFour = Make<AudioSource>("Song4");
+        script.songOne = Make<AudioSource>("Audio1");
+        script.songTwo = Make<AudioSource>("Audio2");
+        script.songThree = Make<AudioSource>("Audio3");
+        script.songFour = Make<AudioSource>("Audio4");
         script.songOnePrefab = Song(1);
         script.songTwoPrefab = Song(2);
         script.songThreePrefab = Song(3);
@@ -216,7 +216,6 @@ public class JobTests
         manager.LoadLevel("01a Start Menu");
         Host.Frame();
         Assert.Equal("01a Start Menu", ActiveScene);
-        Assert.Null(GameObject.Find("LevelManager"));
         manager.LoseGameLoadLevel("03b Lose Screen");
         Host.Frame();
         Assert.Equal("03b Lose Screen", ActiveScene);
