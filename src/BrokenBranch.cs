@@ -28,9 +28,11 @@ public class BrokenBranch : MonoBehaviour
     {
         if(collision.gameObject.tag == "Player")
         {
-            // Each player contact schedules another Break, so repeated landings queue several
-            // breaks and respawns on the same timers.
-            Invoke("Break", breakTimer);
+            // A contact while a break or respawn is pending schedules nothing more.
+            if (!IsInvoking())
+            {
+                Invoke("Break", breakTimer);
+            }
         }
     }
 

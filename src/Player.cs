@@ -156,9 +156,9 @@ public class Player : MonoBehaviour
             noteCount = 0;
         }
 
-        // Exact zero check: damage that skips past zero never reaches the lose screen. While zero,
-        // the load repeats every frame until the scene changes.
-        if (health == 0)
+        // Several hits before this frame can take health below zero. While at or below zero, the
+        // load repeats every frame until the scene changes.
+        if (health <= 0)
         {
             levelManager.LoadLevel("03b Lose Screen");
         }

@@ -27,8 +27,8 @@ public class SimpleSquirrel : MonoBehaviour
         // Velocity is reapplied every frame so other forces cannot stop the walk.
         squirrelRigidbody.velocity = new Vector2(walkingSpeed * (lookingRight ? 1 : -1), squirrelRigidbody.velocity.y);
 
-        // Exact zero check, so health should be a whole number that counts down by 1.
-        if (health == 0)
+        // Several notes in one step can take health below zero.
+        if (health <= 0)
         {
             DestroyObject(this.gameObject);
         }

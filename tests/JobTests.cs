@@ -177,6 +177,7 @@ public class JobTests
         Assert.Equal("Health: 2", GameObject.Find("Health Display").GetComponent<Text>().text);
         Touch(player, "Hazard", "OnCollisionEnter2D");
         Touch(player, "Hazard", "OnCollisionEnter2D");
+        Touch(player, "Hazard", "OnCollisionEnter2D");
         Host.Frame();
         Assert.Equal("03b Lose Screen", ActiveScene);
     }
@@ -252,13 +253,14 @@ public class JobTests
         player.transform.position = new Vector3(10, 0, 0);
         var camera = Make<GameCamera>("Camera");
         camera.player = player;
-        camera.offset = new Vector3(0, 1, 0);
+        camera.offset = new Vector3(0, 1, -10);
         camera.minimumY = 2;
         camera.smoothness = 5;
         camera.transform.position = new Vector3(0, 0, -10);
         Host.Frame();
         Assert.Equal(1, camera.transform.position.x, 4);
         Assert.Equal(0.2f, camera.transform.position.y, 4);
+        Run(1);
         Assert.Equal(-10, camera.transform.position.z);
     }
 
@@ -272,14 +274,19 @@ public class JobTests
         script.respawnTimer = 1;
         Host.Frame();
         Touch(branch, "Player", "OnCollisionEnter2D");
-        Run(0.5f);
+        Run(0.3f);
+        Touch(branch, "Player", "OnCollisionEnter2D");
+        Run(0.2f);
         Assert.Equal(1, branch.gravityScale);
         Run(0.5f);
         Assert.True(branch.transform.position.y < 4);
+        Touch(branch, "Player", "OnCollisionEnter2D");
         Run(0.5f);
         Assert.Equal(0, branch.gravityScale);
         Assert.Equal(4, branch.transform.position.y);
         Assert.Equal(0, branch.velocity.y);
+        Run(0.5f);
+        Assert.Equal(0, branch.gravityScale);
     }
 
     [Fact]
@@ -329,6 +336,7 @@ public class JobTests
         Host.Frame();
         Assert.Equal(1, squirrel.health);
         Assert.Null(GameObject.FindGameObjectWithTag("PlayerNote"));
+        Touch(squirrel, "PlayerNote");
         Touch(squirrel, "PlayerNote");
         Host.Frame();
         Assert.Null(GameObject.Find("Squirrel"));

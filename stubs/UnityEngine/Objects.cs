@@ -121,10 +121,17 @@ namespace UnityEngine
     public class MonoBehaviour : Behaviour
     {
         internal bool started;
+        int invokes;
 
         public void Invoke(string methodName, float time)
         {
-            Host.At(time, gameObject, () => Host.Send(this, methodName));
+            invokes++;
+            Host.At(time, gameObject, () => { invokes--; Host.Send(this, methodName); });
+        }
+
+        public bool IsInvoking()
+        {
+            return invokes > 0;
         }
 
         public void StartCoroutine(IEnumerator routine)
