@@ -184,7 +184,7 @@ public class Player : MonoBehaviour
 
     void SongOne()
     {
-        var bullet = Instantiate(
+        Instantiate(
         songOnePrefab,
         new Vector3(transform.position.x, transform.position.y, 0),
         Quaternion.Euler(0, 0, lookingRight ? 0 : 180),
@@ -194,7 +194,7 @@ public class Player : MonoBehaviour
 
     void SongTwo()
     {
-        var bullet = Instantiate(
+        Instantiate(
         songTwoPrefab,
         new Vector3(transform.position.x, transform.position.y, 0),
         Quaternion.Euler(0, 0, lookingRight ? 0 : 180),
@@ -205,7 +205,7 @@ public class Player : MonoBehaviour
 
     void SongThree()
     {
-        var bullet = Instantiate(
+        Instantiate(
         songThreePrefab,
         new Vector3(transform.position.x, transform.position.y, 0),
         Quaternion.Euler(0, 0, lookingRight ? 0 : 180),
@@ -215,7 +215,7 @@ public class Player : MonoBehaviour
 
     void SongFour()
     {
-        var bullet = Instantiate(
+        Instantiate(
         songFourPrefab,
         new Vector3(transform.position.x, transform.position.y, 0),
         Quaternion.Euler(0, 0, lookingRight ? 0 : 180),
